@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ImmersiveCompany
+{
+    public class ImmersiveUtilities
+    {
+    }
+}

@@ -1,0 +1,48 @@
+using GameNetcodeStuff;
+using HarmonyLib;
+using Unity;
+using UnityEngine;
+using System.Text.RegularExpressions;
+using TMPro;
+
+namespace ImmersiveCompany.Patches
+{
+    [HarmonyPatch(typeof(Terminal))]
+    class ICTerminalPatch
+    {
+        [HarmonyPatch("LoadNewNodeIfAffordable")]
+        [HarmonyPrefix]
+        internal static bool LoadNewNodeIfAffordablePatch(Terminal __instance, TerminalNode node)
+        {
+            if (node.buyItemIndex == -67) // loan
+            {
+                Debug.Log("Loan program start.");
+                int loanAmount = 0;
+                try
+                {
+                    string interactWord = Regex.Match(__instance.inputFieldText.text, @"\d+").Value;
+                    if (interactWord == "" || interactWord == null)
+                    {
+                        Debug.Log("Loan help");
+                        __instance.LoadNewNode(ImmersiveFinancialsNetManager.instance.loan_HelpNode);
+                    }
+                    else
+                    {
+                        loanAmount = int.Parse(interactWord);
+                        Debug.Log("Loan amount: " + loanAmount.ToString());
+                    }
+                }
+                catch{}
+
+                if (loanAmount > 0)
+                {
+                    ImmersiveFinancialsNetManager.instance.currentLoanAmount = loanAmount;
+                    __instance.LoadNewNode(ImmersiveFinancialsNetManager.instance.loan_VerifyNode);
+                }
+                return false;
+            }
+            else return true;
+
+        }
+    }
+}
