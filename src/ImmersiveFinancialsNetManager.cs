@@ -27,7 +27,7 @@ namespace ImmersiveCompany
             SetupFinanceSystem();
         }
 
-        private void TakeLoan(int loanAmount)
+        internal void TakeLoan(int loanAmount)
         {
             TimeOfDay timeOfDay = TimeOfDay.Instance;
             Terminal terminal = base.gameObject.GetComponent<Terminal>();
@@ -83,6 +83,17 @@ namespace ImmersiveCompany
             loan_VerifyNode.acceptAnything = false;
             loan_VerifyNode.clearPreviousText = true;
             loan_VerifyNode.displayText = "Are you sure?";
+
+            TerminalNode loan_ConfirmNode = ScriptableObject.CreateInstance<TerminalNode>();
+            loan_ConfirmNode.buyItemIndex = -68;
+            loan_ConfirmNode.displayText = "Loan taken. \n";
+            TerminalNode loan_DenyNode = ScriptableObject.CreateInstance<TerminalNode>();
+            loan_DenyNode.displayText = "Loan cancelled. \n";
+            loan_VerifyNode.terminalOptions = new CompatibleNoun[]
+            {
+                        new CompatibleNoun() { noun = LethalLib.Modules.TerminalUtils.CreateTerminalKeyword("confirm"), result = loan_ConfirmNode },
+                        new CompatibleNoun() { noun = LethalLib.Modules.TerminalUtils.CreateTerminalKeyword("deny"), result = loan_DenyNode }
+            };
         }
     }
 }

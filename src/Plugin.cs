@@ -103,6 +103,8 @@ namespace ImmersiveCompany
 
             //Network Stuff
             netcodeValidator.BindToPreExistingObjectByBehaviour<ImmersiveCompanyNetManager, Terminal>();
+            netcodeValidator.BindToPreExistingObjectByBehaviour<ImmersiveFinancialsNetManager, Terminal>();
+            harmony.PatchAll(typeof(ImmersiveCompany.Patches.ICTerminalPatch));
 
             string sAssemblyLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             ICAssets = AssetBundle.LoadFromFile(Path.Combine(sAssemblyLocation, "immersivecompanyassets"));

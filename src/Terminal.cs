@@ -14,6 +14,12 @@ namespace ImmersiveCompany.Patches
         [HarmonyPrefix]
         internal static bool LoadNewNodeIfAffordablePatch(Terminal __instance, TerminalNode node)
         {
+            if (node.buyItemIndex == -68) // loan confirmed
+            {
+                ImmersiveFinancialsNetManager.instance.TakeLoan(ImmersiveFinancialsNetManager.instance.currentLoanAmount);
+                __instance.LoadNewNode(node);
+                return false;
+            }
             if (node.buyItemIndex == -67) // loan
             {
                 Debug.Log("Loan program start.");
