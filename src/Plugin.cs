@@ -114,6 +114,8 @@ namespace ImmersiveCompany
                 return;
             }
 
+            SetupMeatus(30);
+
             if (customScrapEnabled.Value)
             {
                 AddScrap("IC_Screwdriver", 40, LethalLib.Modules.Levels.LevelTypes.All);
@@ -154,6 +156,16 @@ namespace ImmersiveCompany
             Utilities.FixMixerGroups(item.spawnPrefab);
             NetworkPrefabs.RegisterNetworkPrefab(item.spawnPrefab);
             Items.RegisterScrap(item, rarity, levelType);
+        }
+        #endregion
+
+        #region Meatus
+        public void SetupMeatus(int rarity)
+        {
+            EnemyType meatus = ICAssets.LoadAsset<EnemyType>(path_Enemies + "Meatus.asset");
+            meatus.enemyPrefab.AddComponent<ImmersiveCompany.ICEnemies.MeatusEnemy>();
+            NetworkPrefabs.RegisterNetworkPrefab(meatus.enemyPrefab);
+            Enemies.RegisterEnemy(meatus, rarity, LethalLib.Modules.Levels.LevelTypes.All, null, null);
         }
         #endregion
 
