@@ -355,8 +355,12 @@ namespace UnityEngine
             {
                 Vector3 toCentre = collider.transform.position - origin;
                 float along = Vector3.Dot(toCentre, direction), missSquared = Vector3.Dot(toCentre, toCentre) - along * along;
+                if (missSquared > collider.radius * collider.radius)
+                {
+                    continue;
+                }
                 float distance = along - MathF.Sqrt(collider.radius * collider.radius - missSquared);
-                if (missSquared <= collider.radius * collider.radius && distance >= 0 && distance <= maxDistance && (hitInfo.collider == null || distance < hitInfo.distance))
+                if (distance >= 0 && distance <= maxDistance && (hitInfo.collider == null || distance < hitInfo.distance))
                 {
                     hitInfo = new RaycastHit { collider = collider, distance = distance };
                 }

@@ -55,9 +55,7 @@ public class LoadingTests : ShipTest
     private static void LoadAnotherPlugin(string config)
     {
         string folder = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
-        Directory.CreateDirectory("BepInEx/config");
-        File.WriteAllText("BepInEx/config/ImmersiveCompany.cfg", config);
+        UseConfig(config);
         new GameObject("BepInEx_Manager").AddComponent<Plugin>();
         Directory.SetCurrentDirectory(folder);
     }

@@ -11,10 +11,16 @@ public abstract class ShipTest
 {
     static ShipTest()
     {
+        UseConfig("[Glow Stick]\nPrice = 55\n");
+        Ship.Start();
+    }
+
+    // Works from now on in a new folder whose BepInEx config file holds this text.
+    protected static void UseConfig(string config)
+    {
         Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
         Directory.CreateDirectory("BepInEx/config");
-        File.WriteAllText("BepInEx/config/ImmersiveCompany.cfg", "[Glow Stick]\nPrice = 55\n");
-        Ship.Start();
+        File.WriteAllText("BepInEx/config/ImmersiveCompany.cfg", config);
     }
 
     protected static T Spawn<T>(GameObject prefab, Vector3 position)
