@@ -91,7 +91,6 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -448,11 +447,12 @@ namespace UnityEngine
                 if (depth == 0)
                 {
                     assetPath = words[0];
-                    bundle.assets[assetPath] = words.Length > 1 ? (Object)Activator.CreateInstance(TypeNamed(words[1])) : null;
-                    if (words.Length > 1)
+                    Object asset = words.Length > 1 ? (Object)Activator.CreateInstance(TypeNamed(words[1])) : null;
+                    if (asset != null)
                     {
-                        bundle.assets[assetPath].name = Path.GetFileNameWithoutExtension(assetPath);
+                        asset.name = Path.GetFileNameWithoutExtension(assetPath);
                     }
+                    bundle.assets[assetPath] = asset;
                     continue;
                 }
                 var gameObject = new GameObject(words[0]);
@@ -475,8 +475,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Object asset = bundle.assets[assetPath];
-                    asset.GetType().GetFields().First(field => field.FieldType == typeof(GameObject)).SetValue(asset, gameObject);
+                    Object owner = bundle.assets[assetPath];
+                    owner.GetType().GetFields().First(field => field.FieldType == typeof(GameObject)).SetValue(owner, gameObject);
                 }
             }
             return bundle;

@@ -34,7 +34,8 @@ public class LoadingTests : ShipTest
     public void AMissingBundleIsLoggedAndRegistersNothing()
     {
         string bundle = Path.Combine(Path.GetDirectoryName(typeof(Plugin).Assembly.Location), "immersivecompanyassets");
-        int registered = Items.scrapItems.Count + Items.shopItems.Count + Enemies.spawnableEnemies.Count + NetworkPrefabs.networkPrefabs.Count;
+        int Registered() => Items.scrapItems.Count + Items.shopItems.Count + Enemies.spawnableEnemies.Count + NetworkPrefabs.networkPrefabs.Count;
+        int registered = Registered();
         TextWriter console = Console.Out;
         var log = new StringWriter();
         File.Move(bundle, bundle + ".away");
@@ -49,7 +50,7 @@ public class LoadingTests : ShipTest
             File.Move(bundle + ".away", bundle);
         }
         Assert.Contains("Immersive Company failed to load it's assets...", log.ToString());
-        Assert.Equal(registered, Items.scrapItems.Count + Items.shopItems.Count + Enemies.spawnableEnemies.Count + NetworkPrefabs.networkPrefabs.Count);
+        Assert.Equal(registered, Registered());
     }
 
     private static void LoadAnotherPlugin(string config)
