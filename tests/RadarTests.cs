@@ -1,3 +1,4 @@
+using ImmersiveCompany;
 using ImmersiveCompany.ImmersiveCompanyItems;
 using LethalLib.Modules;
 using UnityEngine;
@@ -55,5 +56,19 @@ public class RadarTests : ShipTest
         radar.ItemActivate(true);
         Frames(0.4f);
         Assert.Equal((false, 0), (radar.isBeingUsed, radar.scannerScreen.childCount));
+    }
+
+    [Fact]
+    public void RadarsMadeBeforeTheNetworkManagerStillTurnOffWhenEmptiedOrPocketed()
+    {
+        ImmersiveCompanyNetManager manager = ImmersiveCompanyNetManager.instance;
+        ImmersiveCompanyNetManager.instance = null;
+        ScannerGun emptied = HeldRadar(new Vector3(3000, 0, 0), 0);
+        ScannerGun pocketed = HeldRadar(new Vector3(3000, 0, 0), 0);
+        ImmersiveCompanyNetManager.instance = manager;
+        emptied.UseUpBatteries();
+        pocketed.EquipItem();
+        pocketed.PocketItem();
+        Assert.False(pocketed.scannerScreenBase.activeSelf);
     }
 }

@@ -50,12 +50,20 @@ namespace ImmersiveCompany.ImmersiveCompanyItems
         public override void PocketItem()
         {
             base.PocketItem();
+            if (netMan == null)
+            {
+                netMan = ImmersiveCompanyNetManager.instance;
+            }
             netMan.Scanner_SetStateAndSync(false, NetworkObjectId);
             scannerScreenBase.SetActive(false);
         }
         public override void UseUpBatteries()
         {
             base.UseUpBatteries();
+            if (netMan == null)
+            {
+                netMan = ImmersiveCompanyNetManager.instance;
+            }
             netMan.Scanner_SetStateAndSync(false, NetworkObjectId);
         }
         public void SetState(bool powerState)
