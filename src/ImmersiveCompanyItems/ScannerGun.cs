@@ -110,8 +110,8 @@ namespace ImmersiveCompany.ImmersiveCompanyItems
             foreach (Vector3 target in targets)
             {
                 GameObject loot = UnityEngine.Object.Instantiate(lootNodePrefab, scannerScreen);
-                loot.transform.localRotation = Quaternion.Euler(0, 0, 0);
-                Vector3 eulerAngles = target;
+                loot.transform.localRotation = Quaternion.identity;
+                Vector3 offset = target;
                 float angle = base.transform.rotation.eulerAngles.y;
                 if(playerHeldBy != null)
                 {
@@ -121,9 +121,9 @@ namespace ImmersiveCompany.ImmersiveCompanyItems
                 {
                     angle = base.transform.rotation.eulerAngles.y;
                 }
-                eulerAngles = RotateAroundPoint(eulerAngles, new Vector3(0, 1, 0), angle);
-                eulerAngles.y = 0;
-                loot.transform.localPosition = new Vector3(eulerAngles.x, eulerAngles.z, 0);
+                offset = RotateAroundPoint(offset, Vector3.up, angle);
+                offset.y = 0;
+                loot.transform.localPosition = new Vector3(offset.x, offset.z, 0);
                 nodes.Add(loot);
             }
         }
