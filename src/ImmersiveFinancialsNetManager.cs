@@ -44,12 +44,12 @@ namespace ImmersiveCompany
             node.terminalOptions = nouns;
             terminal.terminalNodes.terminalNodes.Add(node);
 
-            List<TerminalKeyword> sortedlist = new List<TerminalKeyword>();
+            List<TerminalKeyword> keywordList = new List<TerminalKeyword>();
             var allKeywords = terminal.terminalNodes.allKeywords;
-            sortedlist.AddRange(allKeywords);
-            sortedlist.Add(keyword);
+            keywordList.AddRange(allKeywords);
+            keywordList.Add(keyword);
 
-            terminal.terminalNodes.allKeywords = sortedlist.ToArray();
+            terminal.terminalNodes.allKeywords = keywordList.ToArray();
         }
 
         public void SetupFinanceSystem()

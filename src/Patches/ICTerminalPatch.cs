@@ -26,15 +26,15 @@ namespace ImmersiveCompany.Patches
                 int loanAmount = 0;
                 try
                 {
-                    string interactWord = Regex.Match(__instance.inputFieldText.text, @"\d+").Value;
-                    if (interactWord == "" || interactWord == null)
+                    string loanAmountText = Regex.Match(__instance.inputFieldText.text, @"\d+").Value;
+                    if (loanAmountText == "" || loanAmountText == null)
                     {
                         Debug.Log("Loan help");
                         __instance.LoadNewNode(ImmersiveFinancialsNetManager.instance.loan_HelpNode);
                     }
                     else
                     {
-                        loanAmount = int.Parse(interactWord);
+                        loanAmount = int.Parse(loanAmountText);
                         Debug.Log("Loan amount: " + loanAmount.ToString());
                     }
                 }
