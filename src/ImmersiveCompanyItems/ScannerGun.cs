@@ -11,7 +11,7 @@ namespace ImmersiveCompany.ImmersiveCompanyItems
     {
         private List<Vector3> targets = new List<Vector3>();
         private List<GameObject> nodes = new List<GameObject>();
-        private ImmersiveCompanyNetManager netMan = ImmersiveCompanyNetManager.instance;
+        private ImmersiveCompanyNetManager netMan => ImmersiveCompanyNetManager.instance;
         private float scanRange = 25f;
         private LayerMask scanMask = LayerMask.GetMask("ScanNode");
         private bool isScanning = false;
@@ -35,10 +35,6 @@ namespace ImmersiveCompany.ImmersiveCompanyItems
         {
             if (insertedBattery.charge > 0)
             {
-                if (netMan == null)
-                {
-                    netMan = ImmersiveCompanyNetManager.instance;
-                }
                 netMan.Scanner_SetStateAndSync(!state, NetworkObjectId);
             }
         }
@@ -50,20 +46,12 @@ namespace ImmersiveCompany.ImmersiveCompanyItems
         public override void PocketItem()
         {
             base.PocketItem();
-            if (netMan == null)
-            {
-                netMan = ImmersiveCompanyNetManager.instance;
-            }
             netMan.Scanner_SetStateAndSync(false, NetworkObjectId);
             scannerScreenBase.SetActive(false);
         }
         public override void UseUpBatteries()
         {
             base.UseUpBatteries();
-            if (netMan == null)
-            {
-                netMan = ImmersiveCompanyNetManager.instance;
-            }
             netMan.Scanner_SetStateAndSync(false, NetworkObjectId);
         }
         public void SetState(bool powerState)
